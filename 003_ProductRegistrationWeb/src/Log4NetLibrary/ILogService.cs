@@ -1,0 +1,7 @@
+namespace Log4NetLibrary
+{
+    public interface ILogService
+    {
+        void Info(string message);
+    }
+}
