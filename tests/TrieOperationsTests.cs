@@ -61,6 +61,27 @@ namespace Tests
         }
 
         [Fact]
+        public void TypedWordLongerThanAKnownLeafWordStartsAtOne()
+        {
+            TrieOperations trie = Load("cat 4\n");
+
+            trie.UpdateWordFrequency("cats");
+
+            Assert.Equal(1, trie.getAutoCompletionPredictionList("cat")["cats"]);
+            Assert.Equal(4, SaveAndReload(trie).getAutoCompletionPredictionList("ca")["cat"]);
+        }
+
+        [Fact]
+        public void TypedPrefixOfAKnownWordIsSavedAsAWord()
+        {
+            TrieOperations trie = Load("hello 5\n");
+
+            trie.UpdateWordFrequency("hell");
+
+            Assert.Equal(1, SaveAndReload(trie).getAutoCompletionPredictionList("hel")["hell"]);
+        }
+
+        [Fact]
         public void SavedListLoadsBackWithTheSameWordsAndCounts()
         {
             TrieOperations trie = Load("hello 5\nhelp 3\nhat 2\n");

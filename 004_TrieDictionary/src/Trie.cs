@@ -176,6 +176,7 @@ namespace TrieDictionary
                 if (trieNode.trieNodeList == null)
                 {
                     InsertNode(str, 1);
+                    toInsert = false;
                     break;
                 }
                 if (trieNode.trieNodeList.ContainsKey(str[i]))
@@ -194,7 +195,8 @@ namespace TrieDictionary
             if (toInsert)
             {
                 // A word that is only a prefix of longer words starts from a count of 0 here, so
-                // its first use gives it a count of 1 without marking it as a word end.
+                // its first use gives it a count of 1 and marks it as a word end.
+                trieNode.EndOfWord = true;
                 trieNode.frequency = trieNode.frequency + 1;
                 updateNodeFrequentWordsList(trieNodes, str, trieNode.frequency);
             }
