@@ -48,12 +48,16 @@ namespace Tests
             return port;
         }
 
+        private static string LogFile()
+        {
+            return LogManager.GetRepository(typeof(WebRegistration).Assembly).GetAppenders().OfType<FileAppender>().Single().File;
+        }
+
         private static string ReadLog(long from)
         {
-            string file = LogManager.GetRepository(typeof(WebRegistration).Assembly).GetAppenders().OfType<FileAppender>().Single().File;
-            using (FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream stream = new FileStream(LogFile(), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                stream.Position = Math.Min(from, stream.Length);
+                stream.Position = from;
                 return new StreamReader(stream).ReadToEnd();
             }
         }
@@ -62,7 +66,7 @@ namespace Tests
         public void RegisterProductIsRefusedAndLogsThePostLength()
         {
             WebRegistration web = new WebRegistration();
-            long logStart = ReadLog(0).Length;
+            long logStart = new FileInfo(LogFile()).Length;
 
             OdiaLipiKeyboard.RegisterResponse response = web.RegisterProduct(new RegistrationEntity { UserName = "name", Email = "user@example.com", ToolName = "tool", Version = "1.0" });
 
