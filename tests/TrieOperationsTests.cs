@@ -44,6 +44,7 @@ namespace Tests
             Dictionary<string, int> words = trie.getAutoCompletionPredictionList("hel");
 
             Assert.Equal(new Dictionary<string, int> { { "hello", 5 }, { "help", 3 } }, words);
+            Assert.Equal(new Dictionary<string, int> { { "hello", 5 } }, trie.getAutoCompletionPredictionList("hello"));
             Assert.Empty(trie.getAutoCompletionPredictionList("hex"));
             Assert.Empty(trie.getAutoCompletionPredictionList(""));
         }
@@ -89,6 +90,14 @@ namespace Tests
             TrieOperations reloaded = SaveAndReload(trie);
 
             Assert.Equal(trie.getAutoCompletionPredictionList("h"), reloaded.getAutoCompletionPredictionList("h"));
+        }
+
+        [Fact]
+        public void SaveIntoAMissingFolderThrows()
+        {
+            TrieOperations trie = Load("hello 5\n");
+
+            Assert.ThrowsAny<IOException>(() => trie.SaveUpdateddictionary(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "words.txt")));
         }
     }
 }

@@ -111,12 +111,14 @@ namespace TrieDictionary
             }
             // The cached words of the prefix node come first, and the depth-first walk then adds
             // more words without overwriting those cached counts.
-            if ((counter == szPrefix.Length) && (node.frequentWords != null))
+            // A word with no longer words after it has no cache, and the walk alone finds it.
+            if (counter == szPrefix.Length)
             {
-                foreach (var kvp in node.frequentWords)
-                {
-                    prefixesDict.Add(kvp.Key, kvp.Value);
-                }
+                if (node.frequentWords != null)
+                    foreach (var kvp in node.frequentWords)
+                    {
+                        prefixesDict.Add(kvp.Key, kvp.Value);
+                    }
                 getWords(node, szPrefix);
             }
             return prefixesDict;
@@ -242,7 +244,7 @@ namespace TrieDictionary
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -254,7 +256,7 @@ namespace TrieDictionary
             {
                 foreach (KeyValuePair<char, TrieNode> node in trieNode.trieNodeList)
                 {
-                    szPrefix = node.Key.ToString();
+                    szPrefix = szPrefix + node.Key;
                     updateWordsFrequecncy(node.Value, szPrefix);
                     szPrefix = szPrefix.Remove(szPrefix.Length - 1);
                 }
@@ -263,16 +265,16 @@ namespace TrieDictionary
 
         public void Traverse1(TrieNode trieNode, string szPrefix, bool parallel = true)
         {
+            // Parallel workers share the list, so each line is added under a lock.
             if (trieNode.EndOfWord)
-                szWordFrequencyList += szPrefix + " " + trieNode.frequency + "\n";
-            if (parallel)
+                lock (this)
+                    szWordFrequencyList += szPrefix + " " + trieNode.frequency + "\n";
+            if (parallel && trieNode.trieNodeList != null)
             {
+                // Each worker passes on its own prefix, leaving the shared one unchanged.
                 Parallel.ForEach(trieNode.trieNodeList, node =>
                         {
-                            szPrefix = szPrefix + node.Key;
-                            Traverse1(node.Value, szPrefix, false);
-                            if (szPrefix.Length > 0)
-                                szPrefix = szPrefix.Remove(szPrefix.Length - 1);
+                            Traverse1(node.Value, szPrefix + node.Key, false);
                         });
             }
             else
