@@ -68,11 +68,11 @@ namespace Tests
             WebRegistration web = new WebRegistration();
             long logStart = new FileInfo(LogFile()).Length;
 
-            OdiaLipiKeyboard.RegisterResponse response = web.RegisterProduct(new RegistrationEntity { UserName = "name", Email = "user@example.com", ToolName = "tool", Version = "1.0" });
+            OdiaLipiKeyboard.RegisterResponse response = web.RegisterProduct(new RegistrationEntity { UserName = "name", Email = "user+tag@example.com", ToolName = "tool", Version = "1.0" });
 
             Assert.False(response.Flag);
             Assert.Equal("refused", response.Status);
-            Assert.Contains("user@example.com", response.msg);
+            Assert.Contains("user+tag@example.com", response.msg);
             Assert.Contains("postData length :", ReadLog(logStart));
         }
 

@@ -34,19 +34,18 @@ namespace ProductRegistrationWeb
 
                 System.Collections.Generic.List<string> parameters = new System.Collections.Generic.List<string>();
 
-                // Values are joined unencoded, so an '&' or '=' inside a value would split or
-                // shift the form fields.
-                parameters.Add("fullname=" + objEntity.UserName);
-                parameters.Add("email=" + objEntity.Email);
-                parameters.Add("tool_name=" + objEntity.ToolName);
-                parameters.Add("mobile_no=" + objEntity.MobileNumber);
-                parameters.Add("ref_id=" + objEntity.ReferenceID);
-                parameters.Add("serial_id=" + objEntity.SerialID);
-                parameters.Add("computer_id=" + objEntity.MACID);
-                parameters.Add("computer_os=" + objEntity.Computer_OS);
-                parameters.Add("type=" + objEntity.Type);
-                parameters.Add("user_type=" + objEntity.UserType);
-                parameters.Add("version_no=" + objEntity.Version);
+                // Each value is URL-encoded, so an '&', '=', '+' or space inside it stays in its field.
+                parameters.Add("fullname=" + WebUtility.UrlEncode(objEntity.UserName));
+                parameters.Add("email=" + WebUtility.UrlEncode(objEntity.Email));
+                parameters.Add("tool_name=" + WebUtility.UrlEncode(objEntity.ToolName));
+                parameters.Add("mobile_no=" + WebUtility.UrlEncode(objEntity.MobileNumber));
+                parameters.Add("ref_id=" + WebUtility.UrlEncode(objEntity.ReferenceID));
+                parameters.Add("serial_id=" + WebUtility.UrlEncode(objEntity.SerialID));
+                parameters.Add("computer_id=" + WebUtility.UrlEncode(objEntity.MACID));
+                parameters.Add("computer_os=" + WebUtility.UrlEncode(objEntity.Computer_OS));
+                parameters.Add("type=" + WebUtility.UrlEncode(objEntity.Type));
+                parameters.Add("user_type=" + WebUtility.UrlEncode(objEntity.UserType));
+                parameters.Add("version_no=" + WebUtility.UrlEncode(objEntity.Version));
                 // These settings are process-wide and apply to every later request, not only this
                 // one.
                 System.Net.ServicePointManager.Expect100Continue = true;
@@ -69,6 +68,7 @@ namespace ProductRegistrationWeb
                 request.ContentLength = byteArray.Length;
                 Stream dataStream = request.GetRequestStream();
                 dataStream.Write(byteArray, 0, byteArray.Length);
+                dataStream.Close();
 
                 // Sends the request; a non-success HTTP status arrives as a WebException, not a
                 // response.
@@ -82,6 +82,7 @@ namespace ProductRegistrationWeb
                 Console.Write(result);
                 dataResponse.Dispose();
                 reader.Dispose();
+                responseStream.Close();
 
                 // Yields null when the reply body is empty.
                 response = JsonConvert.DeserializeObject<OdiaLipiKeyboard.RegisterResponse>(result);
@@ -113,8 +114,8 @@ namespace ProductRegistrationWeb
 
                 System.Collections.Generic.List<string> parameters = new System.Collections.Generic.List<string>();
 
-                parameters.Add("tool_name=" + objEntity.ToolName);
-                parameters.Add("version=" + objEntity.Version);
+                parameters.Add("tool_name=" + WebUtility.UrlEncode(objEntity.ToolName));
+                parameters.Add("version=" + WebUtility.UrlEncode(objEntity.Version));
 
                 System.Net.ServicePointManager.Expect100Continue = true;
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
@@ -129,6 +130,7 @@ namespace ProductRegistrationWeb
                 request.ContentLength = byteArray.Length;
                 Stream dataStream = request.GetRequestStream();
                 dataStream.Write(byteArray, 0, byteArray.Length);
+                dataStream.Close();
 
                 var responseStream = request.GetResponse();
 
@@ -138,6 +140,7 @@ namespace ProductRegistrationWeb
                 string result = reader.ReadToEnd();
                 dataResponse.Dispose();
                 reader.Dispose();
+                responseStream.Close();
 
                 response = JsonConvert.DeserializeObject<UpdateResponse>(result);
 
