@@ -242,7 +242,7 @@ namespace TrieDictionary
                 // same "word count" line format that InsertData reads.
                 File.WriteAllText(szPath, szWordFrequencyList.Trim());
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }

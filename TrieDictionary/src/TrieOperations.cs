@@ -23,9 +23,9 @@ namespace TrieDictionary
                 // Splits on both line-ending styles, so files with Windows or Unix line endings
                 // load the same way; empty lines are skipped below.
                 string[] szLines = str.Split(new string[] { "\n", "\r\n" }, StringSplitOptions.None);
-                foreach (var splller in szLines)
+                foreach (var szLine in szLines)
                 {
-                    var szTemp = splller.Split(' ');
+                    var szTemp = szLine.Split(' ');
                     string szKey = string.Empty;
                     int nFrequency;
                     if (szTemp.Length >= 2)
@@ -74,7 +74,7 @@ namespace TrieDictionary
                 if (trie != null)
                     trie.UpdateWordfrequency(str);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }

@@ -72,17 +72,17 @@ namespace ProductRegistrationWeb
 
                 // Sends the request; a non-success HTTP status arrives as a WebException, not a
                 // response.
-                var responseStream = request.GetResponse();
+                var webResponse = request.GetResponse();
 
 
-                Stream dataResponse = responseStream.GetResponseStream();
+                Stream dataResponse = webResponse.GetResponseStream();
                 logService.Info("after getting response in stream");
                 StreamReader reader = new StreamReader(dataResponse);
                 string result = reader.ReadToEnd();
                 Console.Write(result);
                 dataResponse.Dispose();
                 reader.Dispose();
-                responseStream.Close();
+                webResponse.Close();
 
                 // Yields null when the reply body is empty.
                 response = JsonConvert.DeserializeObject<OdiaLipiKeyboard.RegisterResponse>(result);
@@ -132,15 +132,15 @@ namespace ProductRegistrationWeb
                 dataStream.Write(byteArray, 0, byteArray.Length);
                 dataStream.Close();
 
-                var responseStream = request.GetResponse();
+                var webResponse = request.GetResponse();
 
 
-                Stream dataResponse = responseStream.GetResponseStream();
+                Stream dataResponse = webResponse.GetResponseStream();
                 StreamReader reader = new StreamReader(dataResponse);
                 string result = reader.ReadToEnd();
                 dataResponse.Dispose();
                 reader.Dispose();
-                responseStream.Close();
+                webResponse.Close();
 
                 response = JsonConvert.DeserializeObject<UpdateResponse>(result);
 
